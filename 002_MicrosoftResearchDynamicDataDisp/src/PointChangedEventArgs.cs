@@ -1,0 +1,1 @@
+using System; using System.Collections.Generic; using System.Data; using System.Linq; using System.Text; namespace Microsoft.Research.DynamicDataDisplay { public class PointChangedEventArgs : EventArgs { public int Xposition; public double totalYshift; } }
