@@ -120,10 +120,11 @@ namespace Dashboard {
 			}
 		}
 
-		private XmlLanguage _language = XmlLanguage.GetLanguage( "en-GB" );
+		// Kept as the tag, so that a message can be made where WPF is absent.
+		private string _language = "en-GB";
 		public XmlLanguage Language {
 			get {
-				return _language;
+				return XmlLanguage.GetLanguage( _language );
 			}
 		}
 
@@ -215,7 +216,7 @@ namespace Dashboard {
 						if ( ci.TextInfo.IsRightToLeft ) {
 							this._flowDirection = "RightToLeft";
 						}
-						this._language = XmlLanguage.GetLanguage( ci.IetfLanguageTag );
+						this._language = ci.IetfLanguageTag;
 						//Now the fun part (ci from above contains a valid identifier)
 						//get the ansi codepage for this culture and decode our message + identifier with it
 						int byteArrayLength = rawBytes.Length - nextPos;

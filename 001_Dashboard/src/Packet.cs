@@ -74,6 +74,7 @@ namespace Dashboard
                 telemetry.Add(new RawTelemetryValue(errorCount, Telemetry.DataIndex.DecodeErrorCount));
                 // Convert.ToInt32 rounds halves to even: 437.5 gives 438, 436.5 gives 436.
                 telemetry.Add(new RawTelemetryValue(Convert.ToInt32(frequency), Telemetry.DataIndex.DecodeFrequency));
+                telemetry.EndLogRow();
             }
 
             NotifyPropertyChanged(String.Empty);

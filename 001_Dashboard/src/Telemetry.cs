@@ -345,8 +345,9 @@ namespace Dashboard
 
         /// <summary>
         /// Step order sets the log layout: the timestamp column comes first, then one column per
-        /// Add or Set in call order, then the line end. Moving an Add call moves its CSV column.
-        /// Columns after the base block depend on whether the frame carries RT1 or RT2.
+        /// Add or Set in call order, then the line end that EndLogRow writes. Moving an Add call
+        /// moves its CSV column. Columns after the base block depend on whether the frame carries
+        /// RT1 or RT2.
         /// </summary>
         public void Update(byte[] raw)
         {
@@ -497,9 +498,13 @@ namespace Dashboard
             payloadBitStream.Position = 0;
 
             Set(new PayloadTelemetryValue(payloadBitStream, DataIndex.Payload));
+        }
 
-            // Ends the CSV row only for non-empty frames, matching the value columns written
-            // above.
+        /// <summary>
+        /// Ends the CSV row of a non-empty frame, after the caller has added its own columns.
+        /// </summary>
+        public void EndLogRow()
+        {
             if (originalpacketlength > 0)
                 Log.WriteLine(string.Empty);
 
