@@ -212,5 +212,16 @@ namespace Dashboard.Properties {
                 this["WarehouseStreamData"] = value;
             }
         }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string UpdateCheckUrl {
+            get {
+                return ((string)(this["UpdateCheckUrl"]));
+            }
+            set {
+                this["UpdateCheckUrl"] = value;
+            }
+        }
     }
 }
