@@ -138,6 +138,8 @@ namespace Dashboard.Tests
         [Fact]
         public void WarehouseUploadsEachFrameAndRetriesARefusedPost()
         {
+            // An earlier test's warehouse thread ends its last pass within half a second.
+            Thread.Sleep(600);
             Assert.StartsWith("Warehouse: Disabled", vm.UploadsText);
             Settings.Default.WarehouseStreamData = true;
             Assert.StartsWith("Warehouse: Bad settings", vm.UploadsText);
