@@ -265,6 +265,7 @@ namespace Dashboard
             // Value is ORed in unshifted, so it must already be 0, 16 or 32.
             _trackingParams &= ~(3 << 4);
             _trackingParams |= value;
+            _autoTune = value != 0;
             AudioLib.Decode.SetTrackingParams(_trackingParams);
 
             NotifyPropertyChanged("FFTTunerState");
@@ -577,7 +578,8 @@ namespace Dashboard
                if(dongleFreqSetting == _dongleFrequencyHz)
                   return;
 
-               _dongleFrequencyHz =  dongleFreqSetting;
+               // Through DongleFrequencyInHz, so the 96k display is recentred.
+               DongleFrequencyInHz = dongleFreqSetting;
             
                Dashboard.Properties.Settings.Default.DongleFrequency = _dongleFrequencyHz;
                AudioLib.Dongle.SetFrequency(DongleFrequencyInHz);
@@ -713,7 +715,7 @@ namespace Dashboard
             NotifyPropertyChanged("HighLimitFreqAsPoint");
             NotifyPropertyChanged("LowLimitFreq");
             NotifyPropertyChanged("HighLimitFreq");
-            NotifyPropertyChanged("CentreLimitFreq");
+            NotifyPropertyChanged("CentreFreq");
          }
       }
 
