@@ -26,12 +26,10 @@ namespace Dashboard
         }
 
         /// <summary>
-        /// The newest sample, or null before any has arrived.
+        /// The readings of the newest sample, as a Telemetry for the views; null before any
+        /// sample has arrived.
         /// </summary>
-        public WholeOrbitSample LatestSample
-        {
-            get { lock (samples) return samples.LastOrDefault(); }
-        }
+        public Telemetry LatestValues { get; private set; }
 
         /// <summary>
         /// The sample with the highest number is taken to be collected when the frame arrived,
@@ -58,14 +56,20 @@ namespace Dashboard
                     samples.Add(sample);
                 }
             }
-            NotifyPropertyChanged("LatestSample");
+            // Filled through the dictionary, so no CSV log row is written for it.
+            Telemetry latest = new Telemetry(new byte[0]);
+            foreach (var value in frameSamples.First(s => s.Id == newest).TelemetryValues)
+                latest.TelemetryValues[value.Key] = value.Value;
+            LatestValues = latest;
+            NotifyPropertyChanged("LatestValues");
         }
 
         internal void Clear()
         {
             lock (samples)
                 samples.Clear();
-            NotifyPropertyChanged("LatestSample");
+            LatestValues = null;
+            NotifyPropertyChanged("LatestValues");
         }
 
         public void NotifyPropertyChanged(string info)

@@ -89,6 +89,11 @@ namespace Dashboard
 
             DataContext = vm;
 
+            // Worker threads fill these collections, each under a lock on the collection itself.
+            BindingOperations.EnableCollectionSynchronization(vm.PacketStore.Packets, vm.PacketStore.Packets);
+            BindingOperations.EnableCollectionSynchronization(vm.PacketStoreWO.Samples, vm.PacketStoreWO.Samples);
+            BindingOperations.EnableCollectionSynchronization(vm.FitterStore.Packets, vm.FitterStore.Packets);
+
             // Settings
             CommandBindings.Add(new CommandBinding(
                 DashboardCommands.ShowSettings,
