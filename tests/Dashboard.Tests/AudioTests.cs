@@ -9,7 +9,7 @@ namespace Dashboard.Tests
 {
     public class AudioTests
     {
-        private static string WriteWav(byte[] data)
+        internal static string WriteWav(byte[] data)
         {
             string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".wav");
             using (BinaryWriter w = new BinaryWriter(File.Create(file)))

@@ -115,6 +115,37 @@ namespace Dashboard.Tests
         }
 
         [Fact]
+        public void CaptureFromWavFileSoundcardAndDongle()
+        {
+            byte[] frame = FrameWriter.WithHeader(1, 7).Frame;
+            string wav = AudioTests.WriteWav(frame);
+            Assert.True(vm.StartAudioFileCapture(wav));
+            Assert.True(Wait.Until(() => vm.DecodeCount == 1));
+            Assert.Equal(frame, vm.Realtime.CurrentPacket.Raw);
+            vm.StopCapture();
+            File.Delete(wav);
+
+            AudioDevice device = new AudioDevice(-1, "Any", "Default Device");
+            Assert.True(vm.StartCapture(device, device));
+            vm.StopCapture();
+            Assert.True(vm.StartDongleCapture(device, device));
+            vm.StopDongleCapture();
+            Assert.False(AudioLib.Decode.IsStarted());
+        }
+
+        [Fact]
+        public void RandomDataArrivesUntilStopped()
+        {
+            vm.StartRandomData();
+            Assert.True(Wait.Until(() => vm.DecodeCount >= 3));
+            vm.StopRandomData();
+            int count = vm.DecodeCount;
+            Thread.Sleep(100);
+            Assert.Equal(count, vm.DecodeCount);
+            Assert.All(vm.PacketStore.Packets, p => Assert.Equal(256, p.Raw.Length));
+        }
+
+        [Fact]
         public void ClearDataEmptiesTheStores()
         {
             Play(FrameWriter.WithPayload(0, Encoding.ASCII.GetBytes("Hi")), WholeOrbitFrame());
