@@ -202,9 +202,7 @@ namespace Dashboard
         /// </summary>
         public bool LoadSessionFromDisk(string fileName)
         {
-            if (session != null)
-                session.Shutdown();
-            session = null;
+            Stop(ref session);
             try
             {
                 session = Listen(new SessionFileDataCollect());
@@ -212,6 +210,7 @@ namespace Dashboard
             }
             catch (Exception e)
             {
+                // Nothing was opened, so there is nothing to shut down.
                 session = null;
                 StatusText = "Unable to open session: " + e.Message;
                 return false;

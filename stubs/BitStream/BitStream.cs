@@ -92,15 +92,11 @@ namespace BKSystem.IO
         }
 
         /// <summary>
-        /// 32 bits are taken as an IEEE single and 64 bits as an IEEE double.
+        /// The 32 bits are taken as an IEEE single.
         /// </summary>
         public void Read(out double bits, int bitIndex, int bitCount)
         {
-            ulong value = ReadBits(bitCount) << bitIndex;
-            if (bitCount + bitIndex <= 32)
-                bits = BitConverter.ToSingle(BitConverter.GetBytes((uint)value), 0);
-            else
-                bits = BitConverter.Int64BitsToDouble((long)value);
+            bits = BitConverter.ToSingle(BitConverter.GetBytes((uint)(ReadBits(bitCount) << bitIndex)), 0);
         }
 
         private ulong ReadBits(int count)
