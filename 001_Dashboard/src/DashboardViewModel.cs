@@ -42,6 +42,7 @@ namespace Dashboard
             realtime = new Realtime(packetStore, new LayoutRealTime());
             warehouse = new WarehouseManager(this);
             scienceStream = new PayloadStreamManager(this);
+            dongleDetected = AudioLib.Dongle.Exists();
         }
 
         #region Properties

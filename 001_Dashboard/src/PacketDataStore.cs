@@ -32,10 +32,18 @@ namespace Dashboard
             get { lock (packets) return packets.LastOrDefault(); }
         }
 
+        /// <summary>
+        /// The packet takes the readings it lacks from the packet that was current before it, so
+        /// that the latest packet holds both the RT1 and the RT2 block.
+        /// </summary>
         internal void Add(Packet packet)
         {
             lock (packets)
+            {
+                if (packets.Count > 0)
+                    packet.AddMissingTelemetry(packets[0]);
                 packets.Insert(0, packet);
+            }
         }
 
         internal void Clear()

@@ -36,13 +36,14 @@ namespace Dashboard
 
     /// <summary>
     /// Formats one reading for display. It expects a DataIndex, a Telemetry and the show-raw flag,
-    /// in that order, and throws for any other count or types. A missing reading shows "-".
+    /// in that order, and throws for any other count or types. A missing Telemetry (null before
+    /// the first packet and after Clear Data) or a missing reading shows "-".
     /// </summary>
     internal class TelemetryIndexLookupConverter : IMultiValueConverter
     {
         public object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            if (values.Length != 3 || !(values[0] is Telemetry.DataIndex) || !(values[1] is Telemetry) || !(values[2] is Boolean))
+            if (values.Length != 3 || !(values[0] is Telemetry.DataIndex) || (values[1] != null && !(values[1] is Telemetry)) || !(values[2] is Boolean))
             {
                 throw new NotImplementedException("Invalid number or types of parameters, expecting Telemetry.DataIndex and Telemetry");
             }

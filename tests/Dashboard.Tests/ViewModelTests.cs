@@ -35,7 +35,7 @@ namespace Dashboard.Tests
 
         private string SessionFile(params byte[][] frames)
         {
-            string file = Path.Combine(dir, Guid.NewGuid() + ".funcubebin");
+            string file = Path.Combine(dir, Guid.NewGuid() + ".bin");
             File.WriteAllBytes(file, frames.SelectMany(f => f).ToArray());
             return file;
         }
@@ -74,7 +74,7 @@ namespace Dashboard.Tests
             Assert.Equal(new uint[] { 20, 21, 22, 23, 24 }, vm.PacketStoreWO.Samples.Select(s => s.Id));
             Assert.Equal(vm.PacketStoreWO.Samples[4].CollectTime.AddMinutes(-4), vm.PacketStoreWO.Samples[0].CollectTime);
 
-            string saved = Path.Combine(dir, "saved.funcubebin");
+            string saved = Path.Combine(dir, "saved.bin");
             vm.WriteSessionToDisk(saved);
             Assert.Equal(File.ReadAllBytes(session), File.ReadAllBytes(saved));
         }
@@ -82,7 +82,7 @@ namespace Dashboard.Tests
         [Fact]
         public void MissingSessionIsReported()
         {
-            Assert.False(vm.LoadSessionFromDisk(Path.Combine(dir, "missing.funcubebin")));
+            Assert.False(vm.LoadSessionFromDisk(Path.Combine(dir, "missing.bin")));
             Assert.StartsWith("Unable to open session", vm.StatusText);
         }
 
@@ -91,7 +91,7 @@ namespace Dashboard.Tests
         {
             byte[] first = FrameWriter.WithHeader(1, 1).Frame, second = FrameWriter.WithHeader(1, 2).Frame;
             Play(FrameWriter.WithHeader(1, 0).Frame);
-            string recording = Path.Combine(dir, "capture.funcubebin");
+            string recording = Path.Combine(dir, "capture.bin");
             vm.StartWritingToDisk(recording);
             Play(first, second);
             vm.StopWritingToDisk();
@@ -126,6 +126,7 @@ namespace Dashboard.Tests
             File.Delete(wav);
 
             AudioDevice device = new AudioDevice(-1, "Any", "Default Device");
+            Assert.Equal("", vm.DongleDetected);
             Assert.True(vm.StartCapture(device, device));
             vm.StopCapture();
             Assert.True(vm.StartDongleCapture(device, device));
@@ -143,6 +144,20 @@ namespace Dashboard.Tests
             Thread.Sleep(100);
             Assert.Equal(count, vm.DecodeCount);
             Assert.All(vm.PacketStore.Packets, p => Assert.Equal(256, p.Raw.Length));
+        }
+
+        [Fact]
+        public void CurrentPacketHoldsBothRealTimeBlocks()
+        {
+            byte[] rt1 = FrameWriter.WithHeader(1, 0).Put(100, 8).At(227).Put(0x1234, 16).Frame;
+            byte[] rt2 = FrameWriter.WithHeader(1, 1).Put(50, 8).At(227).Float(-2.25f).Frame;
+            Play(rt1, rt2);
+
+            Telemetry current = vm.Realtime.CurrentPacket.Telemetry;
+            Assert.Equal(0x1234, current.Get(Telemetry.DataIndex.Rt1Panel1Voltage).AsDouble);
+            Assert.Equal(-2.25, current.Get(Telemetry.DataIndex.Rt2AcsPosX).AsDouble);
+            Assert.Equal(5.0, current.Get(Telemetry.DataIndex.EpsDctoDcVoltage).AsDouble, 6);
+            Assert.Equal(1, current.Get(Telemetry.DataIndex.FrameId).AsInt);
         }
 
         [Fact]

@@ -16,7 +16,7 @@ namespace Dashboard.Properties {
         }
         
         [global::System.Configuration.UserScopedSettingAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        [global::System.Configuration.DefaultSettingValueAttribute("Any|Default Device")]
         public string AudioInputDevice {
             get {
                 return ((string)(this["AudioInputDevice"]));
@@ -27,7 +27,7 @@ namespace Dashboard.Properties {
         }
         
         [global::System.Configuration.UserScopedSettingAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        [global::System.Configuration.DefaultSettingValueAttribute("Any|Default Device")]
         public string AudioOutputDevice {
             get {
                 return ((string)(this["AudioOutputDevice"]));
