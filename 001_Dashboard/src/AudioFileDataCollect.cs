@@ -10,8 +10,8 @@ namespace Dashboard
     {
         #region Constructor
         /// <summary>
-        /// Handlers are subscribed on construction and never removed, so each instance keeps
-        /// receiving decoder events.
+        /// Handlers are subscribed on construction and removed at Shutdown, so an instance that
+        /// has been shut down no longer receives decoder events.
         /// </summary>
         public AudioFileDataCollect()
         {
@@ -52,7 +52,7 @@ namespace Dashboard
         }
 
         /// <summary>
-        /// Runs on a thread-pool thread via the asynchronous event dispatch, not on the UI thread.
+        /// Runs on the decoder's callback thread, not on the UI thread.
         /// </summary>
         protected void DecodeDataReceived(byte[] decodeData, float frequency, int errorCount)
         {
@@ -70,6 +70,8 @@ namespace Dashboard
         {
             // Decoding is stopped before base cleanup so no callback arrives during teardown.
             Decode.Stop();
+            Decode.OnDataReceived -= DecodeDataReceived;
+            Decode.OnDataStopped -= DecodeDataStopped;
             return base.Shutdown();
         }
     }

@@ -59,9 +59,12 @@ namespace Dashboard
         /// </summary>
         public override bool Shutdown()
         {
-            injectData.Enabled = false;
-            reader.Close();
-            reader = null;
+            lock (injectData)
+            {
+                injectData.Enabled = false;
+                reader.Close();
+                reader = null;
+            }
             return base.Shutdown();
         }
 
@@ -82,34 +85,39 @@ namespace Dashboard
         /// </summary>
         void _injectData_Elapsed(object sender, ElapsedEventArgs e)
         {
-            injectData.Enabled = false;
-            if (reader != null)
+            // Under the same lock as Shutdown, so a tick never reads a closed reader or restarts
+            // the timer once playback has been shut down.
+            lock (injectData)
             {
-                byte[] frame;
-                try
+                injectData.Enabled = false;
+                if (reader != null)
                 {
-                    // ReadBytes returns fewer than 256 bytes at end of file instead of throwing,
-                    // so the length check below is what actually ends playback; a trailing partial
-                    // frame is dropped.
-                    frame = reader.ReadBytes(256);
-                }
-                catch (EndOfStreamException)
-                {
-                    injectData.Enabled = false;
-                    return;
-                }
-                if (frame.Length != 256)
-                {
-                    injectData.Enabled = false;
-                }
-                else
-                {
-                    // Each frame is passed on with zero for the two extra arguments.
-                    AddData(frame, 0.0f, 0);
-                    injectData.Enabled = true;
-                    // The interval is re-read after every frame, so a change to the playback speed
-                    // setting takes effect from the next frame without restarting playback.
-                    injectData.Interval = Settings.Default.RecPlaybackSpeed;
+                    byte[] frame;
+                    try
+                    {
+                        // ReadBytes returns fewer than 256 bytes at end of file instead of throwing,
+                        // so the length check below is what actually ends playback; a trailing partial
+                        // frame is dropped.
+                        frame = reader.ReadBytes(256);
+                    }
+                    catch (EndOfStreamException)
+                    {
+                        injectData.Enabled = false;
+                        return;
+                    }
+                    if (frame.Length != 256)
+                    {
+                        injectData.Enabled = false;
+                    }
+                    else
+                    {
+                        // Each frame is passed on with zero for the two extra arguments.
+                        AddData(frame, 0.0f, 0);
+                        injectData.Enabled = true;
+                        // The interval is re-read after every frame, so a change to the playback speed
+                        // setting takes effect from the next frame without restarting playback.
+                        injectData.Interval = Settings.Default.RecPlaybackSpeed;
+                    }
                 }
             }
         }

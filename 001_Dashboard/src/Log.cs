@@ -42,9 +42,10 @@ namespace Dashboard
                     // to it.
                     _writer = new StreamWriter(logfilename, false);
                 }
-                catch (DirectoryNotFoundException)
+                catch (Exception)
                 {
-                    // use a null instance so we will not keep trying to create the file.
+                    // The folder is missing, not writable or not a valid path: nothing is logged,
+                    // and the next Write tries again.
                     _writer = null;
                 }
             }

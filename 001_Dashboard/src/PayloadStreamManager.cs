@@ -38,7 +38,9 @@ namespace Dashboard
             try
             {
                 parentdashboard = parent;
-                // The worker starts with the object and runs until StopThreadedSubmit.
+                // The worker starts with the object and runs until StopThreadedSubmit. The flag is
+                // set before it starts, so a stop that comes first is not overwritten.
+                submitrunning = true;
                 workerThread = new Thread(ThreadedSubmit);
                 workerThread.Start();
             }
@@ -50,8 +52,6 @@ namespace Dashboard
         private void ThreadedSubmit()
         {
             // threaded version of SubmitPayloadPacket()
-
-            submitrunning = true;
 
             while (submitrunning)
             {
@@ -133,6 +133,10 @@ namespace Dashboard
         /// </summary>
         public void SendPacket(Packet packet)
         {
+            // Only 256-byte frames can be sent, so no other packet is queued to stay at its head
+            // and hold back the packets behind it.
+            if (packet == null || packet.Raw == null || packet.Raw.Length != 256)
+                return;
             packetstore.Add(packet);
             dataReady.Set();
         }

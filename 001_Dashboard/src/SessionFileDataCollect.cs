@@ -36,10 +36,13 @@ namespace Dashboard
 
         override public bool Shutdown()
         {
-            injectData.Enabled = false;
-            // Assumes Initialise has opened a reader.
-            reader.Close();
-            reader = null;
+            lock (injectData)
+            {
+                injectData.Enabled = false;
+                // Assumes Initialise has opened a reader.
+                reader.Close();
+                reader = null;
+            }
             
             return base.Shutdown();
         }
@@ -63,36 +66,41 @@ namespace Dashboard
         {
             // fake timer to simulate receipt of data over the network
 
-            injectData.Enabled = false; // prevent re-entry
-
-            if (reader != null)
+            // Under the same lock as Shutdown, so a tick never reads a closed reader or restarts
+            // the timer once playback has been shut down.
+            lock (injectData)
             {
-                byte[] input;
-                try
-                {
-                    // At end of file ReadBytes returns a shorter array rather than throwing. A
-                    // short trailing chunk therefore ends the session and is discarded.
-                    input = reader.ReadBytes(256);
-                }
-                catch (EndOfStreamException)
-                {
-                    injectData.Enabled = false;
-                    return;     // end session
-                }
+                injectData.Enabled = false; // prevent re-entry
 
-                if (input.Length != 256)
+                if (reader != null)
                 {
-                    injectData.Enabled = false;
-                    return;     // end session
+                    byte[] input;
+                    try
+                    {
+                        // At end of file ReadBytes returns a shorter array rather than throwing. A
+                        // short trailing chunk therefore ends the session and is discarded.
+                        input = reader.ReadBytes(256);
+                    }
+                    catch (EndOfStreamException)
+                    {
+                        injectData.Enabled = false;
+                        return;     // end session
+                    }
+
+                    if (input.Length != 256)
+                    {
+                        injectData.Enabled = false;
+                        return;     // end session
+                    }
+
+                    // add the entire packet data to the decoding queue
+                    AddData(input, 0f, 0);
+
+                    // Re-enabled only after a full 256-byte packet has been queued. The new interval
+                    // takes effect from this point.
+                    injectData.Enabled = true;
+                    injectData.Interval = Dashboard.Properties.Settings.Default.RecPlaybackSpeed;
                 }
-
-                // add the entire packet data to the decoding queue
-                AddData(input, 0f, 0);
-
-                // Re-enabled only after a full 256-byte packet has been queued. The new interval
-                // takes effect from this point.
-                injectData.Enabled = true;
-                injectData.Interval = Dashboard.Properties.Settings.Default.RecPlaybackSpeed;
             }
         }
     }

@@ -353,14 +353,14 @@ namespace Dashboard
         {
             originalpacketlength = raw.Length;
 
-            if (logHeaderLine)
+            if (logHeaderLine && originalpacketlength > 0)
                 Log.Write("UTCTime,");
             else if (originalpacketlength > 0)
                 Log.Write(string.Format("{0} {1},", DateTime.UtcNow.ToShortDateString(), DateTime.UtcNow.ToLongTimeString()));
 
 
-            // Checked after the timestamp is written, so an empty frame stores nothing and FrameId
-            // then reads from a NullTelemetryValue.
+            // An empty frame writes no timestamp column, since EndLogRow ends no row for it. It
+            // stores nothing, and FrameId then reads from a NullTelemetryValue.
             if (raw.Length == 0)
             {
                 return;

@@ -33,10 +33,10 @@ namespace Dashboard
       bool _autoTune = true;
       /// <summary>
       /// Bit field sent whole to Decode.SetTrackingParams. Bits 0-2 hold the range limit, bits 4-5
-      /// the tuner state, bit 6 the premix filter. 23 = 16 + 7, so the tuner state starts as "On"
-      /// (16) and the range limit as "Clever" (7).
+      /// the tuner state, bit 6 the premix filter. 87 = 64 + 16 + 7, so the premix filter starts on
+      /// (64) as PremixFilter does, the tuner state as "On" (16) and the range limit as "Clever" (7).
       /// </summary>
-      int _trackingParams = 23;
+      int _trackingParams = 87;
       bool _monitorAudio;
       bool _premixFilter = true;
       bool _biasT = Properties.Settings.Default.BiasTEnabled;

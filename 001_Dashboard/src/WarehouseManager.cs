@@ -24,6 +24,8 @@ namespace Dashboard
             {
                 this.parentdashboard = parent;
 
+                // Set before the thread starts, so a stop that comes first is not overwritten.
+                this.submitrunning = true;
                 warehousethread = new Thread(new ThreadStart(ThreadedSubmit));
                 warehousethread.Start();
             }
@@ -34,8 +36,6 @@ namespace Dashboard
 
         private void ThreadedSubmit()
         {
-            this.submitrunning = true;
-
             while (this.submitrunning)
             {
                 for (int i = 0; i < 20 && submitrunning; i++)

@@ -444,6 +444,7 @@ namespace Dashboard
             if (result == true)
             {
                 string filePath = dlg.FileName;
+                result = false;
                 try
                 {
                     // result is reused here: it becomes false if the capture did not start, and
@@ -455,6 +456,13 @@ namespace Dashboard
                     CaptureFromDongle.IsEnabled = false;
                 }
                 catch (Exception) { }
+            }
+            else
+            {
+                // A cancelled dialog is no failure: no warning is shown, and the menu item is
+                // unchecked again, as for Write To Disk.
+                CaptureFromFile.IsChecked = false;
+                return;
             }
             if (result == false)
             {

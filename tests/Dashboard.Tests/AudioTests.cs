@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Threading;
 using AudioLib;
 using Xunit;
 
@@ -32,6 +34,15 @@ namespace Dashboard.Tests
             bool stopped = false;
             Decode.OnDataStoppedDelegate onStop = reason => stopped = true;
             Decode.OnDataStopped += onStop;
+            // A handler slow on the first frame must still see the frames in order.
+            List<byte[]> handled = new List<byte[]>();
+            Decode.OnDataReceivedDelegate slow = (data, frequency, errorCount) =>
+            {
+                if (data.SequenceEqual(first))
+                    Thread.Sleep(200);
+                lock (handled) handled.Add(data);
+            };
+            Decode.OnDataReceived += slow;
             List<Tuple<byte[], float>> received = new List<Tuple<byte[], float>>();
             AudioFileDataCollect collect = new AudioFileDataCollect();
             collect.OnDataReceived += (data, frequency, errorCount, time) => { lock (received) received.Add(Tuple.Create(data, frequency)); };
@@ -42,9 +53,11 @@ namespace Dashboard.Tests
                 Assert.Equal(first, received[0].Item1);
                 Assert.Equal(second, received[1].Item1);
                 Assert.Equal(13000f, received[0].Item2);
+                Assert.Equal(new[] { first, second }, handled);
             }
             finally
             {
+                Decode.OnDataReceived -= slow;
                 Decode.OnDataStopped -= onStop;
                 collect.Shutdown();
                 File.Delete(file);
@@ -57,6 +70,10 @@ namespace Dashboard.Tests
             AudioFileDataCollect collect = new AudioFileDataCollect();
             Assert.False(collect.Initialise(Path.Combine(Path.GetTempPath(), "missing.wav")));
             collect.Shutdown();
+
+            // A collector that has been shut down no longer listens to the decoder.
+            Delegate handlers = (Delegate)typeof(Decode).GetField("OnDataReceived", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            Assert.DoesNotContain(collect, (handlers?.GetInvocationList() ?? new Delegate[0]).Select(h => h.Target));
         }
 
         [Fact]

@@ -43,9 +43,17 @@ namespace Dashboard.Tests
             Settings.Default.LoggingEnabled = true;
             try
             {
-                // The first frame logged writes the header; the next ones write values.
+                // An empty frame writes nothing. The first frame logged writes the header; the next
+                // ones write values.
+                new Packet(new byte[0], 0f, 0, DateTime.UtcNow);
                 for (int i = 0; i < 3; i++)
                     new Packet(FrameWriter.WithHeader(1, 2 * i).Frame, 437f, i, DateTime.UtcNow);
+
+                // A log file that can't be opened (here its name is too long) leaves the frame
+                // unlogged.
+                Log.Close();
+                Settings.Default.ESEOLoggingPath = Directory.CreateDirectory(Path.Combine(dir, new string('x', 240))).FullName;
+                new Packet(FrameWriter.WithHeader(1, 0).Frame, 437f, 0, DateTime.UtcNow);
             }
             finally
             {

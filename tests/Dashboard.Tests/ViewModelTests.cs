@@ -240,6 +240,13 @@ namespace Dashboard.Tests
                 Assert.Equal(first, receiver.Receive(ref from));
                 Assert.Equal(second, receiver.Receive(ref from));
                 Assert.True(Wait.Until(() => vm.ESEOStreamText == "ESEO stream: OK, 0 waiting, 2 sent"));
+
+                // A packet that is not a whole frame does not hold back the frames behind it.
+                PayloadStreamManager stream = new PayloadStreamManager(null);
+                stream.SendPacket(new Packet(new byte[100], 0, 0, DateTime.UtcNow));
+                stream.SendPacket(new Packet(first, 0, 0, DateTime.UtcNow));
+                Assert.Equal(first, receiver.Receive(ref from));
+                stream.StopThreadedSubmit();
             }
         }
 

@@ -147,7 +147,7 @@ namespace AudioLib
                 if (bufferSize > 0)
                 {
                     // The native buffer is only valid during the callback, so the bytes are copied
-                    // into a managed array before handlers run asynchronously.
+                    // into a managed array that the handlers may keep.
                     var decodeData = new byte[bufferSize];
 
                     System.Runtime.InteropServices.Marshal.Copy(buffer, decodeData, 0, bufferSize);
@@ -171,28 +171,14 @@ namespace AudioLib
             var handler = OnDataReceived;
             if (handler != null)
             {
-                // Each handler is started separately on a thread-pool thread, so one slow or
-                // throwing handler does not block the native callback thread or the other
-                // handlers.
+                // Each handler runs in turn on the native callback thread, so frames are handled one
+                // at a time in the order they arrive, and none after the decoder stops calling
+                // back. A throwing handler is only logged and does not stop the other handlers.
                 foreach (OnDataReceivedDelegate handler2 in handler.GetInvocationList())
                 {
                     try
                     {
-                        // EndInvoke in the completion callback finishes the asynchronous call and
-                        // surfaces the handler's exception, which is only logged.
-                        handler2.BeginInvoke(decodeData, frequency, errorCount, ar =>
-                        {
-                            var result = (ar as System.Runtime.Remoting.Messaging.AsyncResult);
-                            var invokedMethod = (OnDataReceivedDelegate)result.AsyncDelegate;
-                            try
-                            {
-                                invokedMethod.EndInvoke(ar);
-                            }
-                            catch (Exception ce)
-                            {
-                                Console.WriteLine("Exception in OnDataReceived Event handler: {0}", ce.Message);
-                            }
-                        }, null);
+                        handler2(decodeData, frequency, errorCount);
                     }
                     catch (Exception e)
                     {
@@ -202,8 +188,8 @@ namespace AudioLib
             }
         }
         /// <summary>
-        /// Same per-handler asynchronous dispatch as InvokeOnDataReceived, carrying only the stop
-        /// reason.
+        /// Each handler is started separately on a thread-pool thread, carrying only the stop
+        /// reason, so a handler may stop the decoder without waiting on its own callback thread.
         /// </summary>
         static void InvokeOnDataStopped(int reasonCode)
         {
