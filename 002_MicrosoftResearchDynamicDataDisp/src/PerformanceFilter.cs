@@ -82,14 +82,16 @@ namespace Microsoft.Research.DynamicDataDisplay
                 int j = k - 1;
                 Point point1 = new Point(0, 0);
                 Point point2 = new Point(0, 0);
+                // True while no point has been taken into the current bucket yet.
+                bool bucketEmpty = true;
                 for (int i = indexStart; i <= indexEnd; i++)
                 {
                     j++;
-                    // An X of zero marks that no point has been taken into the current bucket yet.
-                    if (point1.X == 0)
+                    if (bucketEmpty)
                     {
                         point1 = Points[i];
                         point2 = Points[i];
+                        bucketEmpty = false;
                     }
                     else
                     {
@@ -98,7 +100,9 @@ namespace Microsoft.Research.DynamicDataDisplay
                         if (Points[i].Y < point2.Y)
                             point2 = Points[i];
                     }
-                    if (j >= k)
+                    // The last point in range closes the bucket it is in, even if that bucket is
+                    // not full.
+                    if (j >= k || i == indexEnd)
                     {
                         // Max and min are emitted in X order so the thinned line still runs left
                         // to right. Each bucket adds two points.
@@ -112,8 +116,7 @@ namespace Microsoft.Research.DynamicDataDisplay
                             ProcessedData.Add(point1);
                             ProcessedData.Add(point2);
                         }
-                        point1.X = 0;
-                        point1.X = 0;
+                        bucketEmpty = true;
                         j = 0;
                     }
                 }

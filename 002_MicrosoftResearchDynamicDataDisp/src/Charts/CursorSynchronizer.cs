@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Windows;
 using Microsoft.Research.DynamicDataDisplay.Charts.Navigation;
@@ -68,10 +69,17 @@ namespace Microsoft.Research.DynamicDataDisplay.Charts
 		public LineCursorGraph SlaveCur {
 			get { return slaveCur; }
 			set {
+				// The old slave is let go, so it no longer drives the master.
+				if (slaveCur != null)
+					slaveCur.XValueHasChanged -= SlaveXValueHasChanged;
 				slaveCur = value;
 				if (slaveCur != null)
-					slaveCur.XValueHasChanged += (s, e) => masterCur.XValue = slaveCur.XValue;					//slave has changed X
+					slaveCur.XValueHasChanged += SlaveXValueHasChanged;
 			}
+		}
+
+		private void SlaveXValueHasChanged(object sender, EventArgs e) {
+			masterCur.XValue = slaveCur.XValue;					//slave has changed X
 		}
 	}
 }

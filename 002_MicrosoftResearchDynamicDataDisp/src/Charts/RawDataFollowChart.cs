@@ -136,9 +136,9 @@ namespace Microsoft.Research.DynamicDataDisplay.Charts
         /// </summary>
         public RawDataFollowChart()
         {
-            // The default marker is a MarkerWithTip. MarkerTipText, MarkerTipVisible and
-            // UpdateUIRepresentation all cast the marker to that type, so they need a marker of
-            // this kind.
+            // The default marker is a MarkerWithTip. MarkerTipText and MarkerTipVisible cast the
+            // marker to that type, so they need a marker of this kind; UpdateUIRepresentation
+            // sets its value text only on a marker of this kind.
             Marker = new MarkerWithTip();
 
             ViewportPanel.SetX(marker, 0);
@@ -174,7 +174,6 @@ namespace Microsoft.Research.DynamicDataDisplay.Charts
         {
             this.PointSource = pointSource;
             this.mouseNavigation = mouseNavigation;
-            this.mouseNavigation.MouseNavigationLeftButtonUp += new MouseNavigation.MouseNavigationLeftButtonUpHandler(mouseNavigation_MouseNavigationLeftButtonUp);
         }
 
         /// <summary>
@@ -250,6 +249,7 @@ namespace Microsoft.Research.DynamicDataDisplay.Charts
             PointsGraphBase source = PointSource;
             if (source == null || (source != null && source.VisiblePoints == null))
             {
+                SetValue(IsMouseOverPropertyKey, false);
                 SetValue(MarkerPositionPropertyKey, new Point(double.NaN, double.NaN));
                 marker.Visibility = System.Windows.Visibility.Hidden;
                 return;
@@ -292,7 +292,8 @@ namespace Microsoft.Research.DynamicDataDisplay.Charts
                     xvalue = curPoint.X;
 
                 marker.SetValue(ViewportPanel.XProperty, xvalue);
-                (Marker as MarkerWithTip).ValueText = curPoint.Y + "";
+                if (Marker is MarkerWithTip)
+                    (Marker as MarkerWithTip).ValueText = curPoint.Y + "";
 
                 // A viewport that is not independent shares the source's data coordinates, so Y is
                 // used as is.
@@ -323,8 +324,8 @@ namespace Microsoft.Research.DynamicDataDisplay.Charts
                 if (curPoint.Y < this.Plotter.Visible.YMax && curPoint.Y > this.Plotter.Visible.YMin)
                 {
                     // SearchIndex and IsMouseOver are set before MarkerPosition because the
-                    // MarkerPosition change handler reads them. IsMouseOver is only ever set to
-                    // true here.
+                    // MarkerPosition change handler reads them. IsMouseOver is set to false
+                    // wherever the marker is hidden.
                     SetValue(SearchIndexPropertyKey, searchResult.Index);
                     SetValue(IsMouseOverPropertyKey, true);
                     SetValue(MarkerPositionPropertyKey, position);
@@ -334,6 +335,7 @@ namespace Microsoft.Research.DynamicDataDisplay.Charts
                 else
                 {
 
+                    SetValue(IsMouseOverPropertyKey, false);
                     SetValue(MarkerPositionPropertyKey, new Point(double.NaN, double.NaN));
                     marker.Visibility = System.Windows.Visibility.Hidden;
 
@@ -341,6 +343,7 @@ namespace Microsoft.Research.DynamicDataDisplay.Charts
             }
             else
             {
+                SetValue(IsMouseOverPropertyKey, false);
                 SetValue(MarkerPositionPropertyKey, new Point(double.NaN, double.NaN));
                 marker.Visibility = System.Windows.Visibility.Hidden;
             }
@@ -381,11 +384,13 @@ namespace Microsoft.Research.DynamicDataDisplay.Charts
 
         /// <summary>
         /// Fires only when MarkerPosition actually changes value. PointSource must be a LineGraph
-        /// with a non-null Description and an int Tag.
+        /// with a non-null Description and an int Tag; with no PointSource nothing is raised.
         /// </summary>
         private static void OnMarkerPositionChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             RawDataFollowChart chart = (RawDataFollowChart)d;
+            if (chart.PointSource == null)
+                return;
 
             MarkerEventArgs arg = new MarkerEventArgs() { Description = (chart.PointSource as LineGraph).Description.ToString(), Index = (int)(chart.PointSource as LineGraph).Tag, MarkerPosition = chart.MarkerPosition, SearchIndex = chart.SearchIndex, IsMouseOver = chart.IsMouseOver };
             if (chart.MarkerPositionChanged != null)
@@ -445,9 +450,11 @@ namespace Microsoft.Research.DynamicDataDisplay.Charts
         public override void OnPlotterAttached(Plotter plotter)
         {
             base.OnPlotterAttached(plotter);
-            // Paired with the removal in OnPlotterDetaching, so a detached chart stops tracking
-            // the mouse.
+            // Paired with the removals in OnPlotterDetaching, so a detached chart stops tracking
+            // the mouse, and one attached again tracks it again.
             plotter.MainGrid.MouseMove += new MouseEventHandler(MainGrid_MouseMove);
+            if (mouseNavigation != null)
+                mouseNavigation.MouseNavigationLeftButtonUp += new MouseNavigation.MouseNavigationLeftButtonUpHandler(mouseNavigation_MouseNavigationLeftButtonUp);
         }
 
         private void MainGrid_MouseMove(object sender, MouseEventArgs e)

@@ -16,7 +16,6 @@ namespace Microsoft.Research.DynamicDataDisplay.DynamicObjects
         private DynamicPoint _endPoint;
         private Segment _line;
         private DraggableLabel _dlb;
-        private bool _finalized;
         private double _length;
         private string _units;
 
@@ -182,7 +181,7 @@ namespace Microsoft.Research.DynamicDataDisplay.DynamicObjects
 
         private void LineMouseLeave(object sender, MouseEventArgs e)
         {
-            if (!_highlighted && _finalized)
+            if (!_highlighted && Finalized)
             {
                 _line.StrokeThickness = 1;
                 _dlb.SetMask(false);
@@ -191,7 +190,7 @@ namespace Microsoft.Research.DynamicDataDisplay.DynamicObjects
 
         private void LineMouseEnter(object sender, MouseEventArgs e)
         {
-            if (_finalized) {
+            if (Finalized) {
                 // The length is computed again here, so the tooltip shows the current distance
                 // even after the points were moved.
                 _length = MathHelperX.GetDistance(_startPoint.Position, _endPoint.Position);

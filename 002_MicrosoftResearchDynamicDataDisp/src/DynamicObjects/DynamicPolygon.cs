@@ -515,7 +515,7 @@ namespace Microsoft.Research.DynamicDataDisplay.DynamicObjects {
         /// the first, then shows the label.
         /// </summary>
         public void FinalizePolygon() {
-            if ( ( DynPointCol.Count <= 2 ) && Finalized )
+            if ( ( DynPointCol.Count <= 2 ) || Finalized )
                 return;
             
             Segment seg = _lineCol[_lineCol.Count - 1];

@@ -169,8 +169,14 @@ namespace Microsoft.Research.DynamicDataDisplay.Charts.Navigation
 
         private void OnPlacementChanged()
         {
-            // Changing Placement after attach moves ListeningPanel only; handlers stay on the
-            // panel chosen at attach time.
+            // Changing Placement after attach detaches and attaches again, so the handlers move
+            // with ListeningPanel to the new placement's panel.
+            Plotter2D attached = plotter;
+            if (attached != null)
+            {
+                ((IPlotterElement)this).OnPlotterDetaching(attached);
+                ((IPlotterElement)this).OnPlotterAttached(attached);
+            }
             SetListeningPanel(this.Placement);
             UpdateManipulationMode(this.Placement);
         }
@@ -333,9 +339,13 @@ namespace Microsoft.Research.DynamicDataDisplay.Charts.Navigation
         {
             bool updated = this.UpdateActivePlotter(e);
 
-            // When no panel matches, the manipulation is left unconfigured and _ActivePlotter
-            // keeps its previous value.
-            if (!updated) return;
+            // When no panel matches, the manipulation is cancelled, so no delta reaches a
+            // plotter that this gesture did not start on.
+            if (!updated)
+            {
+                e.Cancel();
+                return;
+            }
 
             // Deltas are reported relative to the host panel, so screen-to-viewport conversion
             // uses the host's coordinate space.
@@ -502,16 +512,15 @@ namespace Microsoft.Research.DynamicDataDisplay.Charts.Navigation
                 _ActivePlotter.Viewport.PanningState = Viewport2DPanningState.NotPanning;
             }
 
-            // Translate-only gestures keep _ActiveManipulation set; it is reset only when a zoom
-            // took place.
+            // Every gesture starts again with no active manipulation, so the next one passes the
+            // translation threshold again.
             if (_IsScaleStarting)
             {
                 _IsScaleStarting = false;
                 _ScaleViewportStartPoint = new Point();
                 _ScaleViewportStartDataRect = new DataRect();
-
-                _ActiveManipulation = NavigationManipulationModes.None;
             }
+            _ActiveManipulation = NavigationManipulationModes.None;
         }
 
         #region Tracing

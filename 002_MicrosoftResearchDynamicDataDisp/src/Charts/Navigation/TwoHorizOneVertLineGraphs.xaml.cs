@@ -157,16 +157,16 @@ namespace Microsoft.Research.DynamicDataDisplay.Charts.Navigation {
         }
 
         /// <summary>
-        /// Escape disarms all lines and restores the arrow cursor. It has the same effect as
-        /// leaving a line with the button released. The handler is attached to the plotter's KeyUp,
-        /// so the plotter needs keyboard focus for Escape to reach it.
+        /// Escape disarms all lines and restores the arrow cursor and mouse navigation. It has the
+        /// same effect as leaving a line with the button released. The handler is attached to the
+        /// plotter's KeyUp, so the plotter needs keyboard focus for Escape to reach it.
         /// </summary>
         private void OneVerticalLineGraph_KeyUp(object sender, KeyEventArgs e) {
             if (e.Key == Key.Escape) {
                 mouseNavigation.Cursor = Cursors.Arrow;
                 vertLGXc.IsDragLine = vertLGX1.IsDragLine = vertLGX2.IsDragLine =
                     horizLGY1.IsDragLine = horizLGY2.IsDragLine = false;
-                mouseNavigation.MouseNavigationEnable = false;
+                mouseNavigation.MouseNavigationEnable = true;
             }
         }
 
@@ -208,7 +208,7 @@ namespace Microsoft.Research.DynamicDataDisplay.Charts.Navigation {
             mouseNavigation.Cursor = Cursors.Arrow;
             vertLGXc.IsDragLine = vertLGX1.IsDragLine = vertLGX2.IsDragLine =
                 horizLGY1.IsDragLine = horizLGY2.IsDragLine = false;
-            mouseNavigation.MouseNavigationEnable = false;
+            mouseNavigation.MouseNavigationEnable = true;
         }
 
         /// <summary>

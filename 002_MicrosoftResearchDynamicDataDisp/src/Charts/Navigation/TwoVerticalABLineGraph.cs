@@ -61,11 +61,11 @@ namespace Microsoft.Research.DynamicDataDisplay.Charts.Navigation {
 					lineSource.ProvideVisiblePoints = true;
 					lineSource.VisiblePointsChanged += graph.Source_VisiblePointsChanged;
 
-					if (lineSource.VisiblePoints != null) {
-						var searcher = new SortedXSearcher1d(lineSource.VisiblePoints);
-						graph.searchers.Add(searcher);
-						graph.dictionary.Add(lineSource, searcher);
-					}
+					// Every source gets a searcher slot, null until it has visible points, so
+					// searchers stay matched to ItemSource and the markers by index.
+					var searcher = lineSource.VisiblePoints != null ? new SortedXSearcher1d(lineSource.VisiblePoints) : null;
+					graph.searchers.Add(searcher);
+					graph.dictionary.Add(lineSource, searcher);
                     // Every source gets one marker for A and one for B, even if it has no searcher
                     // yet.
                     FrameworkElement marker = graph.GetMarker();
@@ -306,8 +306,8 @@ namespace Microsoft.Research.DynamicDataDisplay.Charts.Navigation {
 		/// saved and restored on button up.
 		/// </summary>
 		private void TwoVerticalABLineGraph_MouseLeftButtonDown(object sender, MouseButtonEventArgs e) {
+			preShowDistance = ShowDistance;
 			if (isDragLineA || isDragLineB) {
-				preShowDistance = ShowDistance;
 				ShowDistance = true;
 			}
 		}
@@ -390,19 +390,12 @@ namespace Microsoft.Research.DynamicDataDisplay.Charts.Navigation {
 		private void Source_VisiblePointsChanged(object sender, EventArgs e) {
 			PointsGraphBase lineSource = (PointsGraphBase)sender;
 			if (dictionary.ContainsKey(lineSource)) {
-				// The replacement searcher is inserted at the old index so that searchers keep the
-				// same order as ItemSource and the marker lists, which UpdateUIRepresentation
-				// relies on.
-				int i = searchers.IndexOf(dictionary[lineSource]);
-				searchers.Remove(dictionary[lineSource]);
-				// If the source now has no visible points, its searcher is removed but its
-				// dictionary entry still points to it, so later changes for this source find index
-				// -1.
-				if (lineSource.VisiblePoints != null) {
-					var searcher = new SortedXSearcher1d(lineSource.VisiblePoints);
-					searchers.Insert(i, searcher);
-					dictionary[lineSource] = searcher;
-				}
+				// The searcher is replaced in the source's own slot, so that searchers keep the same
+				// order as ItemSource and the marker lists, which UpdateUIRepresentation relies on.
+				// The slot is null while the source has no visible points.
+				int i = ItemSource.IndexOf((LineGraph)lineSource);
+				searchers[i] = lineSource.VisiblePoints != null ? new SortedXSearcher1d(lineSource.VisiblePoints) : null;
+				dictionary[lineSource] = searchers[i];
 			}
 		}
 
@@ -465,10 +458,7 @@ namespace Microsoft.Research.DynamicDataDisplay.Charts.Navigation {
 						// is shared across all searchers and both lines.
 						searchResult = searcher.SearchXBetweenByClosing(posInData.X, searchResult);
 						if (!searchResult.IsEmpty) {
-							// Searchers, ItemSource and markers are matched by index i. This holds
-							// only while every source had VisiblePoints when ItemSource was set; a
-							// source without points gets markers but no searcher, which shifts
-							// every later index.
+							// Searchers, ItemSource and markers are matched by index i.
 							Point nearestPoint = ItemSource[i].VisiblePoints[searchResult.Index];
 							posInScreen = nearestPoint.DataToScreen(transform);
 							((MarkerWithTip)(markers[i])).ValueText = nearestPoint.Y.ToString();
@@ -490,9 +480,9 @@ namespace Microsoft.Research.DynamicDataDisplay.Charts.Navigation {
 			verLine.Y2 = outputRect.Bottom;
 
 			// Offsetting the dash pattern by half the distance from the bottom edge moves the
-			// dashes as the mouse moves vertically. UseDashOffset is not checked here, so the
-			// offset is set again even after it has been cleared.
-			verLine.StrokeDashOffset = (outputRect.Bottom - mousePos.Y) / 2;
+			// dashes as the mouse moves vertically, while UseDashOffset is on.
+			if (UseDashOffset)
+				verLine.StrokeDashOffset = (outputRect.Bottom - mousePos.Y) / 2;
 
 			string stringValue = null;
 
@@ -525,7 +515,7 @@ namespace Microsoft.Research.DynamicDataDisplay.Charts.Navigation {
 		private void UpdateDistance() {
 			// The distance is B minus A, so it is negative when B is left of A. The box spans the
 			// gap between the lines for the full output height.
-			if (showLineA && showLineB) {
+			if (showLineA && showLineB && Plotter2D != null) {
 				CoordinateTransform transform = Plotter2D.Viewport.Transform;
 				DataRect datarect = Plotter2D.Viewport.Visible;
 				Rect outputRect = Plotter2D.Viewport.Output;

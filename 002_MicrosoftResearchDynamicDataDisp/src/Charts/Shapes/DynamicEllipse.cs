@@ -42,7 +42,7 @@ namespace Microsoft.Research.DynamicDataDisplay.Charts.Shapes
         public DynamicEllipse(Brush b)
         {
             InitializeComponent();           
-            _normalColor = b;
+            NormalColor = b;
         } 
 
         private void SetState(string state)
