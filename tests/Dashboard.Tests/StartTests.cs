@@ -24,7 +24,7 @@ namespace Dashboard.Tests
         public void StartupUriNamesACompiledPage()
         {
             string root = Path.GetFullPath(Path.Combine(typeof(StartTests).Assembly.Location, "../../../../../.."));
-            string app = File.ReadAllText(Path.Combine(root, "001_Dashboard", "src", "App.xaml"));
+            string app = File.ReadAllText(Path.Combine(root, "Dashboard", "App.xaml"));
             string page = Path.ChangeExtension(Regex.Match(app, "StartupUri=\"([^\"]+)\"").Groups[1].Value, ".baml").ToLowerInvariant();
 
             bool found = false;
