@@ -19,9 +19,9 @@ namespace Dashboard
         public string description { get; private set; }
 
         /// <summary>
-        /// Gives the enum name of dataIndex, not the display description.
+        /// The enum name of dataIndex, not the display description.
         /// </summary>
-        public string descriptiony { get { return dataIndex.ToString(); } }
+        public string dataIndexName { get { return dataIndex.ToString(); } }
 
         public Telemetry.DataIndex dataIndex { get; protected set; }
 
