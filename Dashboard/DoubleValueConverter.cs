@@ -12,8 +12,6 @@ namespace Dashboard
     {
        public Object Convert(Object value, Type targetType, Object parameter, System.Globalization.CultureInfo culture)
         {
-            Type type = value.GetType();
-
             double d = (double)value;
 
             // The "0" format rounds to an integer, for example 12.6 shows as "13".

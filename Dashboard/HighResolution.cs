@@ -175,13 +175,13 @@ namespace Dashboard
         /// </summary>
         private void Update(BitStream rawStream)
         {
-            sunSensorX1 = new SunSensorTelemetryValue((object)Get10bitsAsInt(rawStream));
-            sunSensorY1 = new SunSensorTelemetryValue((object)Get10bitsAsInt(rawStream));
-            sunSensorY2 = new SunSensorTelemetryValue((object)Get10bitsAsInt(rawStream));
-            sunSensorZ1 = new SunSensorTelemetryValue((object)Get10bitsAsInt(rawStream));
-            sunSensorZ2 = new SunSensorTelemetryValue((object)Get10bitsAsInt(rawStream));
-            panelCurrent = new MultiplierTelemetryValue(2.0, (object)Get15bitsAsInt(rawStream));
-            batteryVoltage = new MultiplierTelemetryValue(2.0, (object)Get15bitsAsInt(rawStream));
+            sunSensorX1 = new SunSensorTelemetryValue(Get10bitsAsInt(rawStream));
+            sunSensorY1 = new SunSensorTelemetryValue(Get10bitsAsInt(rawStream));
+            sunSensorY2 = new SunSensorTelemetryValue(Get10bitsAsInt(rawStream));
+            sunSensorZ1 = new SunSensorTelemetryValue(Get10bitsAsInt(rawStream));
+            sunSensorZ2 = new SunSensorTelemetryValue(Get10bitsAsInt(rawStream));
+            panelCurrent = new MultiplierTelemetryValue(2.0, Get15bitsAsInt(rawStream));
+            batteryVoltage = new MultiplierTelemetryValue(2.0, Get15bitsAsInt(rawStream));
         }
 
         private int Get10bitsAsInt(BitStream bs)

@@ -60,7 +60,7 @@ namespace Dashboard
                 int count = packetstore.Count;
                 // Settings are read on every pass, so toggling the stream takes effect without a
                 // restart.
-                if (Convert.ToBoolean(Dashboard.Properties.Settings.Default.ESEOScienceStream) && SettingsValid && count > 0) // test here in case someone switches SF while loop is running
+                if (Dashboard.Properties.Settings.Default.ESEOScienceStream && SettingsValid && count > 0) // test here in case someone switches SF while loop is running
                 {
                     // submit all unsubmitted packets
                     int subcount = 0;
@@ -104,7 +104,7 @@ namespace Dashboard
             {
                 // Check order matters: Disabled and Bad settings override everything, and Ready
                 // shows until the first attempt.
-                if( !Convert.ToBoolean(Dashboard.Properties.Settings.Default.ESEOScienceStream))
+                if( !Dashboard.Properties.Settings.Default.ESEOScienceStream)
                     return "Disabled";
                 else if (!SettingsValid)
                     return "Bad settings";

@@ -45,7 +45,7 @@ namespace Dashboard
 
 
                 int StoreSubmitCount = this.packetstore.Count;
-                if (System.Convert.ToBoolean(Properties.Settings.Default.WarehouseStreamData) && this.SettingsValid && StoreSubmitCount > 0)
+                if (Properties.Settings.Default.WarehouseStreamData && this.SettingsValid && StoreSubmitCount > 0)
                 {
                     int loopcount = 0;
                     do
@@ -81,7 +81,7 @@ namespace Dashboard
         {
             get
             {
-                if (! System.Convert.ToBoolean(Properties.Settings.Default.WarehouseStreamData))
+                if (!Properties.Settings.Default.WarehouseStreamData)
                     return "Disabled";
                 if (!this.SettingsValid)
                     return "Bad settings";

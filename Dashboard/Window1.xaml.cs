@@ -226,7 +226,7 @@ namespace Dashboard
             try
             {
                 // Get the version number from the last successfuly run application, if it was run
-                version = version = Properties.Settings.Default.GetPreviousVersion("LastRunRevision") as string;
+                version = Properties.Settings.Default.GetPreviousVersion("LastRunRevision") as string;
             }
             catch (Exception) { }
 

@@ -219,23 +219,18 @@ namespace Microsoft.Research.DynamicDataDisplay.DynamicObjects {
         public void MatchPoints( double ratio ) {
            
             Point p;
-            double r;
 
            if ( !_dlb.BindToObject ) {
                 p = _dlb.Position;
-                p.X = r = p.X * ratio;
-                p.X = r;
-                p.Y = r = p.Y * ratio;
-                p.Y = r;
+                p.X *= ratio;
+                p.Y *= ratio;
                 _dlb.Position = p;
             }
 
             foreach ( DynamicPoint dp in DynPointCol ) {
                 p = dp.Position;
-                p.X = r = p.X * ratio;
-                p.X = r;
-                p.Y = r = p.Y * ratio;
-                p.Y = r;
+                p.X *= ratio;
+                p.Y *= ratio;
                 dp.Position = p;
             }
 

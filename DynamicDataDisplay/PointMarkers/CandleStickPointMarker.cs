@@ -19,7 +19,7 @@ namespace Microsoft.Research.DynamicDataDisplay.PointMarkers
             "CandelstickWidth",
             typeof(double),
             typeof(CandleStickPointMarker),
-             new UIPropertyMetadata((double)4.0));
+             new UIPropertyMetadata(4.0));
 
         /// <summary>
         /// Gets/sets Width parameter of  candlestick.
@@ -41,7 +41,7 @@ namespace Microsoft.Research.DynamicDataDisplay.PointMarkers
             "CandelstickStrokeWidth",
             typeof(double),
             typeof(CandleStickPointMarker),
-            new UIPropertyMetadata((double)1.0));
+            new UIPropertyMetadata(1.0));
 
         /// <summary>
         /// Gets/sets Width parameter of Middle line of  candlestick.
