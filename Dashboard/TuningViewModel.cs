@@ -254,7 +254,7 @@ namespace Dashboard
          {
             // Masked but not shifted, so this returns 0, 16 or 32, the same values
             // FFTTunerStateList offers.
-            return _trackingParams & (3 << 4);
+            return _trackingParams & Decode.MASK_FFT_TUNER;
          }
          set
          {
@@ -263,7 +263,7 @@ namespace Dashboard
                return;
             }
             // Value is ORed in unshifted, so it must already be 0, 16 or 32.
-            _trackingParams &= ~(3 << 4);
+            _trackingParams &= ~Decode.MASK_FFT_TUNER;
             _trackingParams |= value;
             _autoTune = value != 0;
             AudioLib.Decode.SetTrackingParams(_trackingParams);
@@ -276,7 +276,7 @@ namespace Dashboard
       {
          get
          {
-            return _trackingParams & 7;
+            return _trackingParams & Decode.MASK_FFT_RANGE_LIMIT;
          }
          set
          {
@@ -286,7 +286,7 @@ namespace Dashboard
             }
             // Value must be 0-7. A larger value would set bits of the tuner state or premix
             // fields.
-            _trackingParams &= ~(7 << 0);
+            _trackingParams &= ~Decode.MASK_FFT_RANGE_LIMIT;
             _trackingParams |= (value << 0);
             AudioLib.Decode.SetTrackingParams(_trackingParams);
 
@@ -308,7 +308,7 @@ namespace Dashboard
             }
 
             _autoTune = value;            
-            _trackingParams &= ~(3 << 4);
+            _trackingParams &= ~Decode.MASK_FFT_TUNER;
             // Sets the tuner state to "On" (16) or "Off" (0); "When Locked" cannot be chosen from
             // here.
             _trackingParams |= (_autoTune ? (1 << 4) : (0 << 4));
@@ -332,8 +332,8 @@ namespace Dashboard
             }
 
             _premixFilter = value;      
-            _trackingParams &= ~(1 << 6);
-            _trackingParams |= (_premixFilter ? (1 << 6) : (0 << 6));
+            _trackingParams &= ~Decode.MASK_PREMIX_ENABLE;
+            _trackingParams |= (_premixFilter ? Decode.MASK_PREMIX_ENABLE : 0);
             AudioLib.Decode.SetTrackingParams(_trackingParams);
 
             NotifyPropertyChanged("PremixFilter");
