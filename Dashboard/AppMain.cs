@@ -60,12 +60,9 @@ namespace Dashboard
             {
                 audioLibVersion = Library.GetVersion();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                if (ex != null)
-                {
-                    MessageBox.Show("Sorry, unable to start, could not find AudioLib.dll, try running repair from the installer...", "ESEO Dashboard Error", MessageBoxButton.OK, MessageBoxImage.Error);
-                }
+                MessageBox.Show("Sorry, unable to start, could not find AudioLib.dll, try running repair from the installer...", "ESEO Dashboard Error", MessageBoxButton.OK, MessageBoxImage.Error);
                 return false;
             }
 
@@ -89,12 +86,9 @@ namespace Dashboard
             {
                 portAudioVersion = PortAudioSharp.PortAudio.Pa_GetVersion();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                if (ex != null)
-                {
-                    MessageBox.Show("Sorry, unable to start, could not find PortAudio.dll, try running repair from the installer...", "ESEO Dashboard Error", MessageBoxButton.OK, MessageBoxImage.Error);
-                }
+                MessageBox.Show("Sorry, unable to start, could not find PortAudio.dll, try running repair from the installer...", "ESEO Dashboard Error", MessageBoxButton.OK, MessageBoxImage.Error);
                 return false;
             }
 

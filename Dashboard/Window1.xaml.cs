@@ -213,7 +213,7 @@ namespace Dashboard
         public void CanCaptureFromDongle(object sender, CanExecuteRoutedEventArgs e)
         {
             // The dongle command is enabled whenever the detection text is non-empty.
-            e.CanExecute = String.IsNullOrEmpty(vm.DongleDetected) ? false : true;
+            e.CanExecute = !String.IsNullOrEmpty(vm.DongleDetected);
         }
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
